@@ -84,6 +84,7 @@ public class Boss : MonoBehaviour
         StopAllCoroutines();
         StartCoroutine(CalcVelocity());
         StartCoroutine(EntryAnim());
+        StartCoroutine(LazerFire());
     }
 
     void KhrabaFire()

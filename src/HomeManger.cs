@@ -65,9 +65,9 @@ public class HomeManger : MonoBehaviour {
             level.text = "x " + (SaveLoad.GetInt("Level"));
             point.text = SaveLoad.GetInt("Points").ToString();
             highScore.text = SaveLoad.GetInt("HighScore").ToString();
-            // The width is 25 plus 341 per whole level of progress. Example: LevelProg 0.5 gives
+            // The width is 25 plus 341 per whole level of progress. Example: LevelProgress 0.5 gives
             // 25 + 170.5 = 195.5.
-            LevelFiller.sizeDelta = new Vector2(25 + SaveLoad.GetFloat("LevelProg") * 341, LevelFiller.sizeDelta.y);
+            LevelFiller.sizeDelta = new Vector2(25 + SaveLoad.GetFloat("LevelProgress") * 341, LevelFiller.sizeDelta.y);
         }
     }
     void SetThePic() {

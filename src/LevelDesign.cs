@@ -25,10 +25,10 @@ public class LevelDesign : MonoBehaviour {
             print("Win All Levels");
             Level = LevelUpReqPoints.Length - 1;///Keep the progress bar!
         }
-        // Example: 175 points at level 1 gives 175/350 = 0.5. Stored as "LevelProg", the key the
+        // Example: 175 points at level 1 gives 175/350 = 0.5. Stored as "LevelProgress", the key the
         // home screen reads.
         float Progress = (float)TotalProgress / (float)LevelUpReqPoints[Level];
-        SaveLoad.SetFloat("LevelProg", Progress);
+        SaveLoad.SetFloat("LevelProgress", Progress);
         LevelState();
     }
     public void ChickForLevelUp() {
@@ -48,7 +48,6 @@ public class LevelDesign : MonoBehaviour {
             LevelUp();
             float Progress = (float)TotalProgress / (float)LevelUpReqPoints[Level];
             print("Prog " + Progress);
-            // Stored under "LevelProgress", a different key from the "LevelProg" written in Awake.
             SaveLoad.SetFloat("LevelProgress", Progress);
         }
         else {

@@ -370,9 +370,7 @@ public class Manger : MonoBehaviour {
 
         SetBlurFx(false);
 
-        SetBossLevel();
-        // Bosses go back to level 0. SetBossLevel above recomputes the tier from the current
-        // Level, which is still the previous round's value until Level is reloaded below.
+        // Bosses go back to level 0; the tier is recomputed once Level is reloaded below.
         Boss.Level = 0;
         BossIce.Level = 0;
         BossTime = false;
@@ -386,6 +384,7 @@ public class Manger : MonoBehaviour {
         RowY = 15f;
 
         Level = SaveLoad.GetInt("Level");
+        SetBossLevel();
         TotalProgress = SaveLoad.GetInt("TotalProgress");
         LevelProgress = SaveLoad.GetInt("LevelProgress");
         Score = 0;
@@ -717,7 +716,8 @@ public class Manger : MonoBehaviour {
 
     /// <summary>
     /// Returns a random difficulty index for an enemy type. Def is that type's level from SetDefc,
-    /// and the result is capped at Limmit. Every Random.Range here has an exclusive upper bound.
+    /// and the result is capped at Limmit - 1, the last index. Every Random.Range here has an
+    /// exclusive upper bound.
     /// </summary>
     private int DefNum(int Type, int Def, int Limmit)
     {
@@ -762,7 +762,7 @@ public class Manger : MonoBehaviour {
             default:
                 break;
         }
-        if (Todo > Limmit) return Limmit;
+        if (Todo > Limmit - 1) return Limmit - 1;
         return Todo;
     }
 
@@ -1248,5 +1248,7 @@ public class Manger : MonoBehaviour {
 
     public void SetBlurFx(bool Bool)
     {
+        Blur1.enabled = Bool;
+        Blur2.enabled = Bool;
     }
 }

@@ -360,10 +360,10 @@ public class Shoot : MonoBehaviour {
         GameObject Explo = Instantiate(Explossion, BossHitPos + Vector3.up, Quaternion.identity);
         if (Boss.MyType == Boss.Types.IceBoss) {
             SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
-        } else if (Boss.MyType == Boss.Types.Normal) {
+        } else if (Boss.MyType == Boss.Types.FireBoss) {
             SktermaOpjBoss = Instantiate(EnemySktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
         }
-        // SktermaOpjBoss is set only for the IceBoss and Normal boss types.
+        // SktermaOpjBoss is set only for the IceBoss and FireBoss types.
         Skterma SktTheSkter = SktermaOpjBoss.GetComponent<Skterma>();
         OrgDir = BossHitPos - StartPos;
         OrgDir = OrgDir.normalized*Random.Range(5, 10);
@@ -448,7 +448,7 @@ public class Shoot : MonoBehaviour {
                 GameObject Explo = Instantiate(Explossion, transform.position, Quaternion.identity);
                 if (Boss.MyType == Boss.Types.IceBoss) {
                     SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
-                } else if (Boss.MyType == Boss.Types.Normal) {
+                } else if (Boss.MyType == Boss.Types.FireBoss) {
                     SktermaOpjBoss = Instantiate(EnemySktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
                 }
                 OrgDir = transform.position - StartPos;
@@ -467,7 +467,7 @@ public class Shoot : MonoBehaviour {
             }
             // A normal shot is hidden and made non-colliding at once. It is destroyed 1.5 s later,
             // not immediately.
-            if (TheType == WeaponType.Normal) {
+            if (TheType == WeaponType.Normail) {
                 Renderer TheRen = GetComponent<Renderer>();
                 TheRen.enabled = false;
                 Collider.enabled = false;
@@ -613,7 +613,7 @@ public class Shoot : MonoBehaviour {
             Destroy(Explo, 2);
             if (Boss.MyType == Boss.Types.IceBoss) {
                 SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
-            } else if (Boss.MyType == Boss.Types.Normal) {
+            } else if (Boss.MyType == Boss.Types.FireBoss) {
                 SktermaOpjBoss = Instantiate(EnemySktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
             }
             OrgDir = transform.position - StartPos;
@@ -699,7 +699,7 @@ public class Shoot : MonoBehaviour {
             GameObject Explo = Instantiate(Explossion, transform.position, Quaternion.identity);
             if (Boss.MyType == Boss.Types.IceBoss) {
                 SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
-            } else if (Boss.MyType == Boss.Types.Normal) {
+            } else if (Boss.MyType == Boss.Types.FireBoss) {
                 SktermaOpjBoss = Instantiate(EnemySktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
             }
             OrgDir = transform.position - StartPos;

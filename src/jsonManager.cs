@@ -146,6 +146,8 @@ public class jsonManager : MonoBehaviour
 		
 		MyOne.screen_name = SaveLoad.GetString ("MyName");
 
+		TopScoreList.Add(MyOne);
+
 		for (int i=0; i<TopScoreList.Count; i++) {
 			
 			print (TopScoreList [i].screen_name +  " Score " + TopScoreList[i].score);
