@@ -113,7 +113,10 @@ public class weapon : MonoBehaviour {
                     print("Boss hit");
                     BossHitPoint = hits[i].point;
                     Shoot = BulletFire.GetComponent<Shoot>();
-                    Shoot.BossHit(BossHitPoint, hits[i].collider.gameObject);
+                    if (Shoot)
+                    {
+                        Shoot.BossHit(BossHitPoint, hits[i].collider.gameObject);
+                    }
                 }
             }
         }

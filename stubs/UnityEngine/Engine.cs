@@ -50,14 +50,7 @@ namespace UnityEngine
             keysDown = pendingKeys;
             pendingKeys = new HashSet<KeyCode>();
 
-            foreach (var mb in pendingStart.ToList())
-            {
-                if (mb.destroyed || mb.started) { pendingStart.Remove(mb); continue; }
-                if (!mb.live) continue;
-                pendingStart.Remove(mb);
-                mb.started = true;
-                Send(mb, "Start");
-            }
+            RunStarts();
             foreach (var mb in behaviours.ToList())
                 if (!mb.destroyed && mb.live && mb.started) Send(mb, "Update");
             foreach (var p in invokes.Where(i => i.due <= Time.time).OrderBy(i => i.due).ThenBy(i => i.seq).ToList())
@@ -67,6 +60,7 @@ namespace UnityEngine
             }
             foreach (var c in coroutines.ToList())
                 if (!c.done && !c.endOfFrame && Time.frameCount >= c.resumeFrame && Time.time >= c.wakeTime) Advance(c);
+            RunStarts();
             Physics2D.Simulate(Time.deltaTime);
             foreach (var c in coroutines.Where(c => c.endOfFrame && !c.done).ToList())
             {
@@ -84,6 +78,19 @@ namespace UnityEngine
                 string name = pendingScene;
                 pendingScene = null;
                 Load(name);
+            }
+        }
+
+        /// <summary>Start runs once, before the behaviour's first Update or physics message.</summary>
+        static void RunStarts()
+        {
+            foreach (var mb in pendingStart.ToList())
+            {
+                if (mb.destroyed || mb.started) { pendingStart.Remove(mb); continue; }
+                if (!mb.live) continue;
+                pendingStart.Remove(mb);
+                mb.started = true;
+                Send(mb, "Start");
             }
         }
 
@@ -138,8 +145,9 @@ namespace UnityEngine
 
         internal static void RequestScene(string name) { pendingScene = name; }
 
-        internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => g.activeInHierarchy && !g.IsPrefab);
-        internal static IEnumerable<GameObject> SceneObjects() => objects.Where(g => !g.IsPrefab);
+        /// <summary>Active scene objects (not prefabs) that pass the cheap test first.</summary>
+        internal static IEnumerable<GameObject> LiveObjects(Func<GameObject, bool> test = null) =>
+            objects.Where(g => (test == null || test(g)) && g.activeInHierarchy && !g.IsPrefab);
 
         internal static void Register(GameObject go) { objects.Add(go); }
 

@@ -36,7 +36,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.LiveObjects().SelectMany(g => g.components.OfType<T>()).ToArray();
+            Engine.LiveObjects(g => g.components.Any(c => c is T)).SelectMany(g => g.components.OfType<T>()).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -92,10 +92,9 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             transform.Hierarchy().Where(t => includeInactive || t.go.activeInHierarchy).SelectMany(t => t.go.components.OfType<T>()).ToArray();
 
-        public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => Engine.LiveObjects().FirstOrDefault(g => g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects().Where(g => g.tag == tag).ToArray();
+        public static GameObject Find(string name) => Engine.LiveObjects(g => g.name == name).FirstOrDefault();
+        public static GameObject FindWithTag(string tag) => Engine.LiveObjects(g => g.tag == tag).FirstOrDefault();
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects(g => g.tag == tag).ToArray();
     }
 
     public class Component : Object

@@ -41,6 +41,8 @@ namespace UnityEngine
         }
         internal Vector2 Center => transform.TransformPoint(offset);
         internal Vector2 Scale => new Vector2(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y));
+        /// <summary>Half the size of the box around this shape.</summary>
+        internal abstract Vector2 Extent { get; }
         /// <summary>The point of this shape nearest to p (p itself when inside).</summary>
         internal abstract Vector2 Closest(Vector2 p);
         internal abstract bool Overlaps(Collider2D other);
@@ -52,6 +54,7 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
         internal float WorldRadius => radius * Math.Max(Scale.x, Scale.y);
+        internal override Vector2 Extent => new Vector2(WorldRadius, WorldRadius);
         internal override Vector2 Closest(Vector2 p)
         {
             Vector2 d = p - Center;
@@ -73,6 +76,7 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
         Vector2 Half => new Vector2(size.x * Scale.x / 2, size.y * Scale.y / 2);
+        internal override Vector2 Extent => Half;
         internal override Vector2 Closest(Vector2 p)
         {
             Vector2 c = Center, h = Half;
@@ -133,27 +137,32 @@ namespace UnityEngine
         internal static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
         static List<Collider2D> Colliders() =>
-            Engine.LiveObjects().SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+            Engine.LiveObjects(g => g.components.Any(c => c is Collider2D)).SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
 
         internal static void Forget(Collider2D c) => contacts.RemoveWhere(p => p.Item1 == (object)c || p.Item2 == (object)c);
 
         internal static void Simulate(float dt)
         {
-            foreach (var rb in Engine.LiveObjects().SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
+            foreach (var rb in Engine.LiveObjects(g => g.components.Any(c => c is Rigidbody2D)).SelectMany(g => g.components.OfType<Rigidbody2D>()).ToList())
             {
                 rb.transform.position += (Vector3)(rb.velocity * dt);
                 if (rb.angularVelocity != 0)
                     rb.transform.rotation = Quaternion.Euler(0, 0, rb.angularVelocity * dt) * rb.transform.rotation;
             }
             var all = Colliders();
+            var bodies = all.Select(c => c.attachedRigidbody).ToArray();
+            var centers = all.Select(c => c.Center).ToArray();
+            var extents = all.Select(c => c.Extent).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             var messages = new List<(Collider2D, Collider2D, bool)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
+                    if ((bodies[i] is null && bodies[j] is null) || ReferenceEquals(bodies[i], bodies[j])) continue;
+                    if (Math.Abs(centers[i].x - centers[j].x) > extents[i].x + extents[j].x
+                        || Math.Abs(centers[i].y - centers[j].y) > extents[i].y + extents[j].y) continue;
                     Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || !a.Overlaps(b)) continue;
+                    if (!a.Overlaps(b)) continue;
                     now.Add((a, b));
                     messages.Add((a, b, !contacts.Contains((a, b))));
                 }

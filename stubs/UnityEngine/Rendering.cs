@@ -14,7 +14,7 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect => (float)Screen.width / Screen.height;
-        public static Camera main => Engine.LiveObjects().Where(g => g.tag == "MainCamera")
+        public static Camera main => Engine.LiveObjects(g => g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
