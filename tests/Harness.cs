@@ -46,19 +46,40 @@ public static class Harness
         }
     }
 
-    /// <summary>A first start in a new save folder, then the frames that load Game1 when
-    /// <paramref name="toGame"/> (English is picked).</summary>
-    public static string Boot(bool toGame = true, string dataPath = null)
+    public static Manger Manger => Scenes.Get<Manger>("Manger");
+
+    /// <summary>A first start in a new save folder (or the given one), then, when
+    /// <paramref name="toGame"/>, English is picked and Game1 loads with the saved level set to
+    /// <paramref name="level"/> (0 is the tutorial).</summary>
+    public static string Boot(bool toGame = true, string dataPath = null, int level = 0)
     {
         dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "tanks-" + Guid.NewGuid().ToString("N"));
         Scenes.Boot(dataPath);
         if (toGame)
         {
             Frames(2);
+            SaveLoad.SetInt("Level", level);
             Scenes.Get<LoadScene>("LoadScene").SelectLanguge(false);
             Frames(40);
         }
         return dataPath;
+    }
+
+    /// <summary>Boots into Game1 at <paramref name="level"/> and starts a round with the skin, as its
+    /// button does; returns the tank.</summary>
+    public static player StartRound(int skin, int level = 1)
+    {
+        Boot(level: level);
+        Manger.StartGame(skin);
+        Frames(2);
+        return Manger.ThePlayer.GetComponent<player>();
+    }
+
+    /// <summary>Moves the pointer to screen fractions x, y, held or not, and runs one frame.</summary>
+    public static void Pointer(float x, float y, bool held)
+    {
+        Engine.SetPointer(new Vector2(x * Screen.width, y * Screen.height), held);
+        Frames(1);
     }
 
     public static void Frames(int n)
