@@ -570,6 +570,7 @@ public static class Scenes
         GameObject robot = Make("Peramed", root, x, 0, typeof(Peramed));
         robot.tag = "MovingEnemy";
         Circle(robot, 1f, true);
+        Box(robot, 0.9f, 0.9f, false);
         Make("Body", robot, 0, 0, typeof(SpriteRenderer), typeof(Animator));
         return root;
     }
@@ -584,6 +585,7 @@ public static class Scenes
             MovingEnemy m = robot.GetComponent<MovingEnemy>();
             m.Speed = 2;
             Circle(robot, 1.5f, true);
+            Box(robot, 0.9f, 0.9f, false);
             Make("Body", robot, 0, 0, typeof(SpriteRenderer), typeof(Animator));
         }
         return row;

@@ -81,13 +81,13 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Start runs once, before the behaviour's first Update or physics message.</summary>
+        /// <summary>Start runs once, before the behaviour's first Update or physics message, also for
+        /// what another Start creates.</summary>
         static void RunStarts()
         {
-            foreach (var mb in pendingStart.ToList())
+            pendingStart.RemoveAll(mb => mb.destroyed || mb.started);
+            for (var mb = pendingStart.Find(b => b.live); mb != null; mb = pendingStart.Find(b => b.live))
             {
-                if (mb.destroyed || mb.started) { pendingStart.Remove(mb); continue; }
-                if (!mb.live) continue;
                 pendingStart.Remove(mb);
                 mb.started = true;
                 Send(mb, "Start");
