@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public static void Step(float deltaTime)
         {
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.frameCount++;
@@ -133,7 +132,7 @@ namespace UnityEngine
             SceneBuilder = null;
             pendingScene = null;
             quiet = 0;
-            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0f;
+            Time.time = Time.deltaTime = 0f;
             Time.timeScale = 1f;
             Time.frameCount = 0;
             pointer = requestedPointer = Vector3.zero;
@@ -384,7 +383,6 @@ namespace UnityEngine
         {
             var g = new GameObject(src.name, src.transform is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]);
             g.tag = src.tag;
-            g.layer = src.layer;
             g.active = src.active;
             map[src] = g;
             map[src.transform] = g.transform;
@@ -453,14 +451,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -489,7 +486,7 @@ namespace UnityEngine
         public static int height => 1920;
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor }
+    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer, OSXPlayer }
 
     public static class Application
     {

@@ -74,7 +74,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         Vector2 Half => new Vector2(size.x * Scale.x / 2, size.y * Scale.y / 2);
         internal override Vector2 Extent => Half;
         internal override Vector2 Closest(Vector2 p)

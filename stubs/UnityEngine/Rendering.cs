@@ -66,9 +66,8 @@ namespace UnityEngine
             public MinMaxCurve startRotation { get => system.startRotation; set => system.startRotation = value; }
         }
         internal MinMaxCurve startRotation;
-        public bool isPlaying;
         public MainModule main => new MainModule { system = this };
-        public void Play() => isPlaying = true;
+        public void Play() { }
         public void Clear() { }
     }
 
