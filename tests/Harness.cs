@@ -82,6 +82,17 @@ public static class Harness
         Frames(1);
     }
 
+    /// <summary>What the game logs (Debug.Log, print, sound, ad and analytics lines) while it runs.</summary>
+    public static string Captured(Action run)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { run(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public static void Frames(int n)
     {
         for (int i = 0; i < n; i++) Engine.Step(1f / 60f);

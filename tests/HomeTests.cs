@@ -57,7 +57,7 @@ public class HomeTests
             SaveLoad.SetBool("SoundMute", true);
             SaveLoad.SetBool("MusicMute", true);
         });
-        string log = Captured(() => Harness.Boot(dataPath: save, level: 3));
+        string log = Harness.Captured(() => Harness.Boot(dataPath: save, level: 3));
         Assert.Equal("x 3", Scenes.Get<Text>("HomeLevel").text);
         Assert.Equal("120", Scenes.Get<Text>("HomePoints").text);
         Assert.Equal("900", Scenes.Get<Text>("HomeHighScore").text);
@@ -67,7 +67,7 @@ public class HomeTests
 
         SaveLoad.SetBool("SoundMute", false);
         SaveLoad.SetBool("MusicMute", false);
-        log = Captured(() => { Harness.Boot(toGame: false, dataPath: save); Harness.Frames(20); });
+        log = Harness.Captured(() => { Harness.Boot(toGame: false, dataPath: save); Harness.Frames(20); });
         Assert.NotNull(GameObject.Find("Manger"));
         Assert.DoesNotContain("SetVolume", log);
     }
@@ -295,14 +295,14 @@ public class HomeTests
     [Fact]
     public void TheLastLevelIsKept()
     {
-        string log = Captured(() => Harness.Boot(level: 45));
+        string log = Harness.Captured(() => Harness.Boot(level: 45));
         Assert.Contains("Win All Levels", log);
         Assert.Equal(39, Scenes.Get<LevelDesign>("Manger").Level);
 
         Harness.Boot(level: 39);
         int points = SaveLoad.GetInt("Points");
         SaveLoad.SetInt("TotalProgress", 250000);
-        log = Captured(Scenes.Get<LevelDesign>("Manger").ChickForLevelUp);
+        log = Harness.Captured(Scenes.Get<LevelDesign>("Manger").ChickForLevelUp);
         Assert.Contains("Win All Levels", log);
         Assert.Equal(39, SaveLoad.GetInt("Level"));
         Assert.Equal(points, SaveLoad.GetInt("Points"));
@@ -362,20 +362,10 @@ public class HomeTests
         return Application.persistentDataPath;
     }
 
-    static string Captured(Action run)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { run(); }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
-
     static string CheckConnection(string save, string page)
     {
         Harness.Page = page;
-        return Captured(() => { Harness.Boot(toGame: false, dataPath: save); Harness.Frames(1); });
+        return Harness.Captured(() => { Harness.Boot(toGame: false, dataPath: save); Harness.Frames(1); });
     }
 
     static float HomeBarWidth() => Scenes.Get<RectTransform>("HomeLevelFiller").sizeDelta.x;

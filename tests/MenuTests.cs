@@ -267,9 +267,9 @@ public class MenuTests
         HomeManger home = Scenes.Get<HomeManger>("HomeManger");
         SaveLoad.SetInt("HighScore", 42);
         SaveLoad.SetBool("Eng", true);
-        string english = Captured(home.ShareIt);
+        string english = Harness.Captured(home.ShareIt);
         SaveLoad.SetBool("Eng", false);
-        string arabic = Captured(home.ShareIt);
+        string arabic = Harness.Captured(home.ShareIt);
 
         Assert.Contains("I've Scored 42 in #KingOfTanks", english);
         Assert.Contains("حصلت على 42 في #KingOfTanks", arabic);
@@ -409,7 +409,7 @@ public class MenuTests
         Harness.Boot();
         KhrabaBolt bolt = UnityEngine.Object.Instantiate(Harness.Manger.TheBoss.GetComponent<Boss>().Khraba).GetComponent<KhrabaBolt>();
         Vector3 from = new Vector3(1, 2, 0), to = new Vector3(-3, 9, 0);
-        string log = Captured(() => bolt.Fire(from, to));
+        string log = Harness.Captured(() => bolt.Fire(from, to));
         Assert.Equal(from, bolt.StartOpj.position);
         Assert.Equal(to, bolt.TargetOpj.position);
         Assert.Contains("Lightning bolt", log);
@@ -467,16 +467,6 @@ public class MenuTests
     {
         Engine.PressKey(key);
         Harness.Frames(1);
-    }
-
-    static string Captured(Action action)
-    {
-        TextWriter before = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(before); }
-        return log.ToString();
     }
 
     static string[] Pngs(string folder) =>
