@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Runs the game on the engine stand-in, one command a line from standard input (or the default session
-/// when there is none). Input commands (touch, move, release, key) also run one frame, so the game sees them.
+/// when there is none). Input commands (touch, move, release, key, click) also run one frame, as the engine would.
 /// Saved progress lives in ./save, or in the folder given with --data DIR.
 /// </summary>
 public static class Program
@@ -99,6 +99,7 @@ public static class Program
                 break;
             case "click":
                 Click(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+                Engine.Step(FrameTime);
                 break;
             case "show":
                 Show();
