@@ -48,12 +48,15 @@ public static class Harness
 
     public static Manger Manger => Scenes.Get<Manger>("Manger");
 
+    /// <summary>A save folder no run has used.</summary>
+    public static string NewSave() => Path.Combine(Path.GetTempPath(), "tanks-" + Guid.NewGuid().ToString("N"));
+
     /// <summary>A first start in a new save folder (or the given one), then, when
     /// <paramref name="toGame"/>, English is picked and Game1 loads with the saved level set to
     /// <paramref name="level"/> (0 is the tutorial).</summary>
     public static string Boot(bool toGame = true, string dataPath = null, int level = 0)
     {
-        dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "tanks-" + Guid.NewGuid().ToString("N"));
+        dataPath = dataPath ?? NewSave();
         Scenes.Boot(dataPath);
         if (toGame)
         {

@@ -357,7 +357,7 @@ public class HomeTests
 
     static string SaveWith(Action write)
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "tanks-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = Harness.NewSave();
         write();
         return Application.persistentDataPath;
     }
