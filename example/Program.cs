@@ -144,7 +144,7 @@ public static class Program
         Console.WriteLine("No method " + method + " on " + name);
     }
 
-    /// <summary>Prints the open panels, every visible Text (not empty, not faded out) and the tank.</summary>
+    /// <summary>Prints the open panels, every visible Text (not empty, not faded out), the tank, the boss and the pick-ups.</summary>
     static void Show()
     {
         Console.WriteLine("--- screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s");
@@ -159,6 +159,8 @@ public static class Program
                 Manger.Score > 0 || Manger.CollectedPoints > 0 ? ", score " + Manger.Score + ", coins " + Manger.CollectedPoints : ""));
         else
             Console.WriteLine("tank: none");
+        foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<Boss>().Select(b => b.gameObject).Concat(GameObject.FindGameObjectsWithTag("Powers")))
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0}: x {1:0.00} y {2:0.00}", go.name, go.transform.position.x, go.transform.position.y));
         Console.WriteLine("---");
     }
 

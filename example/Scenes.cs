@@ -381,7 +381,7 @@ public static class Scenes
         destroyAllPower = Prefab(Pickup("DestroyAllPower", typeof(DestroyAllPower), 0.45f));
         manger.PowersPrfbs = new[] {
             Prefab(Pickup("MultiFirePower", typeof(MultiFire), 0.45f)), Prefab(Pickup("SnapFirePower", typeof(SnapFireClass), 0.45f)),
-            Prefab(Pickup("SpeedPower", typeof(SpeedPower), 0.45f)), shieldPower, destroyAllPower };
+            Prefab(Pickup("SpeedPower", typeof(SpeedPower), 0.45f)) };
         GameObject reward = Make("BossReward", null, 0, 0, typeof(DestroyWhenDone));
         for (int i = 0; i < 5; i++) Instance(point, reward, -2 + i, i % 2);
         manger.BossReword = Prefab(reward);

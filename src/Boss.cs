@@ -85,6 +85,7 @@ public class Boss : MonoBehaviour
         StartCoroutine(CalcVelocity());
         StartCoroutine(EntryAnim());
         StartCoroutine(LazerFire());
+        Invoke("MakePowerHelper", 5);
     }
 
     void KhrabaFire()

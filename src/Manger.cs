@@ -1226,6 +1226,7 @@ public class Manger : MonoBehaviour {
     public void Restart()
     {
         Time.timeScale = 1f;
+        PausePanel.SetActive(false);
         ResetGame();
         Fabric.EventManager.Instance.PostEvent("Menu/PopBack");
         StartGame(SaveLoad.GetInt("SelectedSkin"));
@@ -1244,6 +1245,7 @@ public class Manger : MonoBehaviour {
         Fabric.EventManager.Instance.PostEvent("Music/MenuMusic");
         SetTheScene.changeScene("Home");
         Time.timeScale = 1f;
+        PausePanel.SetActive(false);
     }
 
     public void SetBlurFx(bool Bool)

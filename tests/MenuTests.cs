@@ -73,7 +73,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void EscapePausesAndResumesARound()
+    public void EscapePausesAndResumesARound_RestartOrHomeFromThePauseClosesIt()
     {
         Harness.StartRound(0);
         Manger m = Harness.Manger;
@@ -87,6 +87,20 @@ public class MenuTests
         Assert.False(m.PausePanel.activeSelf);
         Assert.True(Scenes.Find("Joystick").activeSelf);
         Assert.False(m.QuitPanel.activeSelf);
+
+        Key(KeyCode.Escape);
+        m.Restart();
+        Harness.Frames(2);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(m.PausePanel.activeSelf);
+        Key(KeyCode.Escape);
+        Assert.True(m.PausePanel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+
+        m.Home();
+        Harness.Frames(1);
+        Assert.False(m.PausePanel.activeSelf);
+        Assert.True(Scenes.Find("Home").activeSelf);
     }
 
     [Fact]

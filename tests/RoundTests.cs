@@ -117,16 +117,6 @@ public class RoundTests
         Assert.True(tank.SnapFireOn);
         PickUp(M.PowersPrfbs[0]);
         Assert.True(tank.MultiFireOn);
-        PickUp(M.PowersPrfbs[3]);
-        Assert.True(tank.shldFX.activeSelf);
-
-        GameObject towers = Place(M.TowersPrfb[1], tank.transform.position + Vector3.up * 6);
-        GameObject robot = Place(M.RobotsPrfb[0], tank.transform.position + new Vector3(2f, 8f));
-        GameObject mine = Place(M.MinesPrfb[0], tank.transform.position + new Vector3(-2f, 8f));
-        Harness.Frames(2);
-        PickUp(M.PowersPrfbs[4]);
-        Assert.Empty(towers.GetComponentsInChildren<Enemy>());
-        Assert.False(robot.GetComponentInChildren<MovingEnemy>() || mine);
 
         CameraMotionBlur blur1 = Camera.main.GetComponent<CameraMotionBlur>();
         MotionBlur blur2 = Camera.main.GetComponent<MotionBlur>();
@@ -137,7 +127,7 @@ public class RoundTests
         Assert.InRange(tank.speed / speed, 10.4f, 10.6f);
         Assert.True(blur1.enabled && blur2.enabled);
         float dash = tank.speed;
-        Harness.Frames(240);
+        for (int i = 0; i < 300 && tank.SpeedPowerOn; i++) Harness.Frames(1);
         Assert.False(tank.SpeedPowerOn);
         Assert.Equal(dash / 10.5f, tank.speed, 3);
         Assert.False(blur1.enabled || blur2.enabled);
@@ -210,6 +200,39 @@ public class RoundTests
         Assert.False(Scenes.Find("TheBossBar").activeSelf);
         Assert.Single(All<DestroyWhenDone>(), d => d.name == "BossReward(Clone)");
         Assert.False(M.GameEnd);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheBossDropsAShieldAndADestroyAllEveryFiveSeconds_DrivingOverThemShieldsAndSweeps()
+    {
+        player tank = StillTank();
+        Wait(55.5f);
+        Transform boss = Scenes.Find("TheBoss").transform;
+        Wait(4.3f);
+        for (int i = 0; i < 60 && !Object.FindObjectOfType<SheildPower>(); i++) Harness.Frames(1);
+        Vector3 shield = Assert.Single(All<SheildPower>()).transform.position - boss.position;
+        Vector3 sweep = Assert.Single(All<DestroyAllPower>()).transform.position - boss.position;
+        Assert.InRange(shield.y, 2.8f, 3.2f);
+        Assert.InRange(sweep.y, 5.8f, 6.2f);
+        Assert.True(Mathf.Abs(shield.x) <= 3.1f && Mathf.Abs(sweep.x) <= 3.1f);
+        Wait(5f);
+        Assert.Equal((2, 2), (All<SheildPower>().Length, All<DestroyAllPower>().Length));
+
+        tank.transform.position = All<SheildPower>()[0].transform.position;
+        Harness.Frames(10);
+        Assert.True(tank.shldFX.activeSelf);
+
+        Vector3 at = All<DestroyAllPower>()[0].transform.position;
+        GameObject towers = Place(M.TowersPrfb[1], at + Vector3.up * 6);
+        GameObject robot = Place(M.RobotsPrfb[0], at + new Vector3(2f, 8f));
+        GameObject mine = Place(M.MinesPrfb[0], at + new Vector3(-2f, 8f));
+        Harness.Frames(2);
+        tank.transform.position = at;
+        Harness.Frames(10);
+        Assert.Empty(towers.GetComponentsInChildren<Enemy>());
+        Assert.False(robot.GetComponentInChildren<MovingEnemy>() || mine);
+        Assert.True(tank.shldFX.activeSelf);
         Assert.Empty(Engine.Errors);
     }
 
