@@ -158,6 +158,9 @@ public static class Scenes
         manger.RewordedButton = reward.GetComponent<Button>();
         Label("RestartButton", over, -200, -400, "Restart").gameObject.AddComponent<Button>();
         Label("HomeButton", over, 200, -400, "Home").gameObject.AddComponent<Button>();
+        GameObject share = Label("ShareButton", over, 0, -550, "Share").gameObject;
+        share.AddComponent<Button>();
+        share.AddComponent<ShareImageCanvas>();
         GameObject stats = Hidden(Ui("Stats", over, 0, 0));
         home.HScoreGO = Label("StatsHighScore", stats, 0, 0, "0");
         home.scoreGO = Label("StatsScore", stats, 0, 0, "0");
@@ -168,6 +171,7 @@ public static class Scenes
 
         // Level up: the new level's powers and enemies.
         Label("LevelUpText", levelUpGroup, 0, 600, "Level Up!");
+        Label("NewLevel", levelUpGroup, 0, 480, "").gameObject.AddComponent<textFiller>().Key = "Level";
         Label("ContinueButton", levelUpGroup, 0, -600, "Continue").gameObject.AddComponent<Button>();
         GameObject pop = Panel(Ui("POP", levelUpGroup, 0, 0, typeof(PowerEnemyProgress)), true);
         PowerEnemyProgress progress = pop.GetComponent<PowerEnemyProgress>();
@@ -213,6 +217,9 @@ public static class Scenes
             style.SetActive(i == 0);
             return style;
         }).ToArray();
+
+        GameObject rocks = Make("Rocks", null, 0, 0, typeof(RockRandomz));
+        foreach (float y in new[] { -1f, 1.5f, 4f }) Make("Rock", rocks, -3.9f, y, typeof(SpriteRenderer));
 
         manger.TheBoss = BuildBoss("TheBoss", Boss.Types.FireBoss, playGroup);
         manger.TheBossIce = BuildBoss("TheBossIce", Boss.Types.IceBoss, playGroup);
@@ -447,8 +454,9 @@ public static class Scenes
         p.FstFX = Hidden(Make("SpeedFx", tank, 0, 0, typeof(ParticleSystem)));
         p.LoseHide = new[] { Make("Lights", tank, 0, 0, typeof(SpriteRenderer)) };
         tankTailRotate tail = tank.GetComponent<tankTailRotate>();
-        tail.tanktail = Make("TailLeft", tank, -0.4f, -0.3f, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
-        tail.tanktail2 = Make("TailRight", tank, -0.4f, 0.3f, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        tail.tanktail = Tail("TailLeft", tank, -0.3f);
+        tail.tanktail2 = Tail("TailRight", tank, 0.3f);
+        p.TutCont = Hidden(Make("TutCont", tank, 0, 1.6f, typeof(SpriteRenderer)));
         weapon w = tank.GetComponent<weapon>();
         w.FirePrfb = shot;
         w.ReloadTime = ReloadTimes[skin];
@@ -456,6 +464,16 @@ public static class Scenes
         w.FireAnim = turret.GetComponent<Animator>();
         w.ReadyFx = Make("ReadyFx", tank, 0, 0, typeof(SpriteRenderer));
         return Prefab(tank);
+    }
+
+    /// <summary>A tail's particles with the renderer the engine gives them, sorted under the tank.</summary>
+    static ParticleSystem Tail(string name, GameObject tank, float y)
+    {
+        GameObject tail = Make(name, tank, -0.4f, y, typeof(ParticleSystem), typeof(Renderer), typeof(ParticleSorter));
+        ParticleSorter sorter = tail.GetComponent<ParticleSorter>();
+        sorter.Layer = "Default";
+        sorter.Sort = -1;
+        return tail.GetComponent<ParticleSystem>();
     }
 
     /// <summary>A main part of the tank: a sprite whose child 0 is the burnt look shown on death.</summary>

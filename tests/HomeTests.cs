@@ -286,6 +286,7 @@ public class HomeTests
 
         Harness.Manger.SetTheScene.changeScene("LevelUp");
         Harness.Frames(1);
+        Assert.Equal("4", Scenes.Get<Text>("NewLevel").text);
         var progress = Scenes.Get<PowerEnemyProgress>("POP");
         Assert.Equal(new[] { true, true, false }, progress.PowersImg.Select(i => i.gameObject.activeSelf));
         Assert.Equal(new[] { true, true, true, true, false }, progress.EnemysImg.Select(i => i.gameObject.activeSelf));

@@ -190,6 +190,7 @@ public class MenuTests
         Harness.Frames(1);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Point>());
         Assert.True(m.Instraction.transform.GetChild(1).gameObject.activeSelf);
+        Assert.True(m.ThePlayer.GetComponent<player>().TutCont.activeSelf);
 
         Target target = WaitForTarget();
         Assert.Equal(0f, target.transform.position.x, 2);
@@ -292,11 +293,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void ShareImageCanvasWritesATimestampedPngAfterTheFrame()
+    public void TheGameOverShareButtonWritesATimestampedPngAfterTheFrame()
     {
-        string save = Harness.Boot();
-        ShareImageCanvas share = new GameObject("ShareCanvas").AddComponent<ShareImageCanvas>();
-        share.ButtonShare();
+        Harness.StartRound(0);
+        string save = Application.persistentDataPath;
+        Harness.Manger.GameOver();
+        Harness.Frames(40);
+        Scenes.Get<ShareImageCanvas>("ShareButton").ButtonShare();
         Assert.Empty(Pngs(save));
         Harness.Frames(1);
         string png = Assert.Single(Pngs(save));
@@ -320,13 +323,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void RocksJitterWithinATenth()
+    public void TheTracksRocksJitterWithinATenth()
     {
         Harness.Boot();
-        GameObject pile = new GameObject("Rocks");
-        Vector3[] start = { new Vector3(1, 2, 1), new Vector3(-1, 3, 0), new Vector3(0, 4, 2) };
-        Transform[] rocks = start.Select(p => { GameObject r = new GameObject("Rock"); r.transform.SetParent(pile.transform); r.transform.position = p; return r.transform; }).ToArray();
-        pile.AddComponent<RockRandomz>();
+        Engine.Load("Game1");
+        GameObject pile = Scenes.Find("Rocks");
+        Transform[] rocks = pile.GetComponentsInChildren<Transform>().Where(t => t != pile.transform).ToArray();
+        Vector3[] start = rocks.Select(r => r.position).ToArray();
         Harness.Frames(1);
         for (int i = 0; i < rocks.Length; i++)
         {
@@ -342,10 +345,12 @@ public class MenuTests
     public void ParticlesGetTheirSortingAndTankTailsFollowTheTank()
     {
         player tank = Harness.StartRound(0);
+        tankTailRotate tails = tank.GetComponent<tankTailRotate>();
+        Assert.All(new[] { tails.tanktail, tails.tanktail2 }, t => Assert.Equal(-1, t.GetComponent<Renderer>().sortingOrder));
         GameObject sparks = new GameObject("Sparks");
         sparks.SetActive(false);
         sparks.AddComponent<ParticleSystem>();
-        Renderer renderer = sparks.AddComponent<SpriteRenderer>();
+        Renderer renderer = sparks.AddComponent<Renderer>();
         TrailRenderer trail = new GameObject("Trail").AddComponent<TrailRenderer>();
         ParticleSorter sorter = sparks.AddComponent<ParticleSorter>();
         sorter.Layer = "Effects";
@@ -360,7 +365,6 @@ public class MenuTests
         Harness.Frames(20);
         float z = tank.transform.eulerAngles.z;
         Assert.NotEqual(90f, z, 1);
-        tankTailRotate tails = tank.GetComponent<tankTailRotate>();
         Assert.Equal(-Mathf.Deg2Rad * z, tails.tanktail.main.startRotation.constant, 4);
         Assert.Equal(-Mathf.Deg2Rad * z, tails.tanktail2.main.startRotation.constant, 4);
     }

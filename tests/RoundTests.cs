@@ -31,6 +31,7 @@ public class RoundTests
     public void StartGameSpawnsTheSkinHidesHomeAndBuildsRowsAhead()
     {
         Harness.Boot(level: 1);
+        UnityEngine.Random.InitState(3); // a seed whose second row is towers
         M.StartGame(3);
         Harness.Frames(75);
         Assert.Equal("LaserTank(Clone)", M.ThePlayer.name);
