@@ -53,9 +53,6 @@ public class Boss : MonoBehaviour
 
     private void OnEnable()
     {
-        // The beam effect parents are switched off shortly after enabling so a reused boss starts
-        // with them hidden.
-        Invoke("closeLazzerFx", 0.05f);
         CameraMovement = Camera.main.gameObject.GetComponent<CameraMovement>();
         Bar = BossHealth.transform.parent.gameObject.GetComponent<Image>();
         BossAnim = GetComponentInChildren<Animator>();
@@ -82,6 +79,9 @@ public class Boss : MonoBehaviour
         // ones, so timers never stack on re-enable.
         CancelInvoke();
         StopAllCoroutines();
+        // The beam effect parents are switched off shortly after enabling so a reused boss starts
+        // with them hidden.
+        Invoke("closeLazzerFx", 0.05f);
         StartCoroutine(CalcVelocity());
         StartCoroutine(EntryAnim());
         StartCoroutine(LazerFire());
@@ -175,9 +175,11 @@ public class Boss : MonoBehaviour
         Fabric.EventManager.Instance.PostEvent("Boss/Lazzer", Fabric.EventAction.PlaySound);
         Fabric.EventManager.Instance.PostEvent("GameFx/ExplossinMiss", Fabric.EventAction.PlaySound, gameObject);
         Fabric.EventManager.Instance.PostEvent("GameFx/Destroy2", Fabric.EventAction.PlaySound, gameObject);
+        // The ice boss's bolts spawn their own explosion.
         if (MyType == Types.IceBoss)
             KhrabaFire();
-        Instantiate(LazzerBoomPrf, LazzerNishan.position, Quaternion.identity);
+        else
+            Instantiate(LazzerBoomPrf, LazzerNishan.position, Quaternion.identity);
         closeLazzerFx();
         // Restarting EntryAnim is what re-arms ShootFire, NewLazzer and MineIns after each beam.
         StartCoroutine(EntryAnim());

@@ -112,7 +112,7 @@ public class DailyPrize : MonoBehaviour
     {
         if (TheLight)
         {
-            TheLight.eulerAngles = new Vector3(0, 0, Time.deltaTime);
+            TheLight.eulerAngles = new Vector3(0, 0, TheLight.eulerAngles.z + Time.deltaTime);
         }
     }
     void CoinsFxF()

@@ -88,7 +88,7 @@ public class HomeManger : MonoBehaviour {
     public void GameOver() {
         if (!Manger.TestMode) {
             if (SaveLoad.GetInt("Score") >= SaveLoad.GetInt("HighScore")) {
-                SaveLoad.SetInt("HighScore", int.Parse(HScoreGO.text));
+                SaveLoad.SetInt("HighScore", SaveLoad.GetInt("Score"));
             }
             HScoreGO.text = SaveLoad.GetInt("HighScore").ToString();
             scoreGO.text = SaveLoad.GetInt("Score").ToString();

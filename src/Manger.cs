@@ -953,6 +953,7 @@ public class Manger : MonoBehaviour {
         else
         {
             CancelInvoke("CoinsFxF");
+            CancelInvoke("CloseFx");
             CloseFx();
             Invoke("CoinsFxF", 0.1f);
         }

@@ -65,8 +65,8 @@ public class MineGreator : MonoBehaviour
         {
             if (AvailablePowerPosList.Count > 1)
             {
-                // The list shrinks inside the loop while i grows, so with two slots only one point
-                // or power-up is placed here.
+                // The list shrinks inside the loop while i grows, so with two slots only one
+                // power-up is placed here.
                 for (int i = 0; i < AvailablePowerPosList.Count; i++)
                 {
                     if (Manger.PowerReady)
@@ -91,7 +91,7 @@ public class MineGreator : MonoBehaviour
         {
             if (AvailablePowerPosList.Count > 1)
             {
-                for (int i = 0; i < AvailablePowerPosList.Count; i++)
+                for (int i = AvailablePowerPosList.Count; i > 0; i--)
                 {
                     int RandomPos = Random.Range(0, AvailablePowerPosList.Count);
                     Instantiate(Manger.PointPrfb, AvailablePowerPosList[RandomPos], Quaternion.identity);

@@ -42,7 +42,7 @@ public class MovingEnemy : MonoBehaviour
             else
             {
                 transform.Translate(-Vector3.up * Speed * Time.deltaTime);
-                transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.FromToRotation(transform.position, -1 * (Target.position - transform.position)), Time.deltaTime * RotSpeed);
+                transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.FromToRotation(Vector3.up, -1 * (Target.position - transform.position)), Time.deltaTime * RotSpeed);
                 // Leaving the ±Range strip ends the walk for good; Stop is never cleared.
                 if (transform.position.x > Range)
                 {

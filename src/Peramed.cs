@@ -40,13 +40,13 @@ public class Peramed : MonoBehaviour
                 Fabric.EventManager.Instance.PostEvent("GameFx/PeramedLoop", Fabric.EventAction.PlaySound, gameObject);
                 SoundOn = true;
             }
-            // Turns whenever x is outside ±Range; Flip pauses activity, so it is not called again
-            // until the turn delay ends.
-            if (transform.position.x > Range)
+            // Turns when x is outside ±Range while heading further out; Flip pauses activity, so it
+            // is not called again until the turn delay ends.
+            if (transform.position.x > Range && MoveRight)
             {
                 Flip();
             }
-            else if (transform.position.x < -Range)
+            else if (transform.position.x < -Range && !MoveRight)
             {
                 Flip();
             }

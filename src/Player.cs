@@ -114,10 +114,11 @@ public class player : MonoBehaviour
 						}
 						for (int i = 0; i < MainParts.Length; i++) {
 								transform.localScale = Vector3.Lerp (transform.localScale, Vector3.one, Time.deltaTime * 8);
-								// Each part rotates toward its random death tilt of ±20 degrees
-								// chosen in Lose.
+								// Each part moves toward its death offset and rotates, the short way round, toward
+								// its random death tilt of ±20 degrees, both chosen in Lose.
+								MainParts [i].localPosition = Vector3.Lerp (MainParts [i].localPosition, LosePos [i], Time.deltaTime * 2);
 								MainParts [i].localEulerAngles =
-										Vector3.Lerp (MainParts [i].localEulerAngles, LoseRot [i], Time.deltaTime * 2);
+										new Vector3 (0, 0, Mathf.LerpAngle (MainParts [i].localEulerAngles.z, LoseRot [i].z, Time.deltaTime * 2));
 						}
 				}
 		}
@@ -709,16 +710,19 @@ public class player : MonoBehaviour
 		/// <summary>
 		/// The dash multiplies speed by 10.5, and SpeedPowerOff divides it back. For example, base
 		/// 5 becomes 52.5. That is above the 7.5 cap in ScoreCount, so nothing is added meanwhile
-		/// and the division returns 5.
+		/// and the division returns 5. A second pick-up during the dash only restarts its timers.
 		/// </summary>
 		public void SpeedPower ()
 		{
 		EventManager.Instance.PostEvent ("GameFx/CollectPower2", EventAction.PlaySound);
 		EventManager.Instance.PostEvent ("GameFx/CollectPower", EventAction.PlaySound);
 		CancelInvoke ("SpeedPowerOff");
+		CancelInvoke ("DestroyAll");
 				FstFX.SetActive (true);
 				Manger.SetBlurFx (true);
-				speed *= 10.5f;
+				if (!SpeedPowerOn) {
+						speed *= 10.5f;
+				}
 				SpeedPowerOn = true;
 				
 				if (MoreSpeed) {
@@ -837,10 +841,13 @@ public class player : MonoBehaviour
 
 		/// <summary>
 		/// Priority order: during the dash a hit only makes an explosion; otherwise a shield charge
-		/// absorbs it; only with no charges does the tank die.
+		/// absorbs it; only with no charges does the tank die. A wreck takes no further hits.
 		/// </summary>
 		public void Lose (Vector3 KillPos)
 		{
+				if (Died) {
+						return;
+				}
 				if (SpeedPowerOn) {
 			EventManager.Instance.PostEvent("GameFx/Destroy1",EventAction.PlaySound,gameObject);
 						Instantiate (Manger.Explossion, KillPos, Quaternion.identity);

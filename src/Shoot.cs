@@ -125,8 +125,9 @@ public class Shoot : MonoBehaviour {
                 for (int i = 0; i < FoundArr.Length; i++) {
                     bool AimedOk = false;
                     if (FoundArr[i].gameObject.tag == "Enemy" || FoundArr[i].gameObject.tag == "MovingEnemy" || FoundArr[i].gameObject.tag == "Lazer") {
-                        // Only targets above the player count, so the bolt never chains backwards.
-                        if (FoundArr[i].transform.position.y > Player.transform.position.y) {
+                        // Only targets above the player (with none, above the shot) count, so the
+                        // bolt never chains backwards.
+                        if (FoundArr[i].transform.position.y > (Player ? Player.transform : transform).position.y) {
                             AngleFound = Vector3.Angle(transform.up, FoundArr[i].transform.position - transform.position);
                             float Localdis = Vector3.Distance(transform.position, FoundArr[i].transform.position);
                             // The allowed cone narrows with distance, from 45 degrees at the
@@ -358,6 +359,7 @@ public class Shoot : MonoBehaviour {
         CameraMovement.Shake(3);
         Boss.Hited(BossHitPos);
         GameObject Explo = Instantiate(Explossion, BossHitPos + Vector3.up, Quaternion.identity);
+        Destroy(Explo, 2);
         if (Boss.MyType == Boss.Types.IceBoss) {
             SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
         } else if (Boss.MyType == Boss.Types.FireBoss) {
@@ -445,7 +447,9 @@ public class Shoot : MonoBehaviour {
                     Boss = coll.gameObject.GetComponent<Boss>();
                 }
                 Boss.Hited(transform.position);
+                BossHitPos = transform.position;
                 GameObject Explo = Instantiate(Explossion, transform.position, Quaternion.identity);
+                Destroy(Explo, 2);
                 if (Boss.MyType == Boss.Types.IceBoss) {
                     SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
                 } else if (Boss.MyType == Boss.Types.FireBoss) {
@@ -609,6 +613,7 @@ public class Shoot : MonoBehaviour {
         } else if (other.gameObject.tag == "Boss") {
             Boss = other.gameObject.GetComponent<Boss>();
             Boss.Hited(transform.position);
+            BossHitPos = transform.position;
             GameObject Explo = Instantiate(Explossion, transform.position, Quaternion.identity);
             Destroy(Explo, 2);
             if (Boss.MyType == Boss.Types.IceBoss) {
@@ -634,10 +639,11 @@ public class Shoot : MonoBehaviour {
             EventManager.Instance.PostEvent("GameFx/Destroy1", EventAction.PlaySound, gameObject);
             EventManager.Instance.PostEvent("GameFx/Destroy2", EventAction.PlaySound, gameObject);
         } else {
-            // Any other solid object stops the shot, and the collider stays off for 0.1 s.
-            FireRig.velocity = Vector2.zero;
+            // Any other solid object stops the shot, and the collider stays off for 0.1 s. The ray
+            // looks along the velocity from before the stop.
             Collider.enabled = false;
             RaycastHit2D[] hits = Physics2D.RaycastAll(transform.position, FireRig.velocity);
+            FireRig.velocity = Vector2.zero;
             Vector2 TheHitPoint = Vector2.zero;
             if (hits.Length > 0) {
                 TheHitPoint = Vector2.zero;
@@ -696,7 +702,9 @@ public class Shoot : MonoBehaviour {
         } else if (HittedEnemy.tag == "Boss") {
             Boss=HittedEnemy.gameObject.GetComponent<Boss>();
             Boss.Hited(transform.position);
+            BossHitPos = transform.position;
             GameObject Explo = Instantiate(Explossion, transform.position, Quaternion.identity);
+            Destroy(Explo, 2);
             if (Boss.MyType == Boss.Types.IceBoss) {
                 SktermaOpjBoss = Instantiate(BossIceSktermaPrf, BossHitPos + Vector3.up, Quaternion.identity);
             } else if (Boss.MyType == Boss.Types.FireBoss) {

@@ -66,9 +66,9 @@ public class tankSelectTese : MonoBehaviour
         // for index be in the list of tanks
         if (index == tankList.Count)
         {
-            // Stepping past the end moves no panel and sets no tank data.
+            // Stepping past the end moves no panel and sets no tank data; index stays on the last tank.
             rightArrow.gameObject.SetActive(false); //Disable the right button 
-            index = 4;
+            index = tankList.Count - 1;
         }
         else
         {

@@ -64,6 +64,8 @@ public class tanksSelect : MonoBehaviour {
         index = SaveLoad.GetInt("SelectedSkin");
 
         print("index " + index + "tankList " + tankList.Count);
+        leftArrow.gameObject.SetActive(true);
+        rightArrow.gameObject.SetActive(true);
         if (index == 0) {
             leftArrow.gameObject.SetActive(false);
         }
@@ -96,12 +98,17 @@ public class tanksSelect : MonoBehaviour {
         AdsManger.showRewardedVideo();
         List<int> LockedTank = new List<int>();
         for (int i = 0; i < tankList.Count; i++) {
+            // Ownership is read from the saves, as setTankInformation does, so a skin bought but not
+            // shown this session is not offered.
+            if (!Manger.TestMode) tankList[i].Unlocked = SaveLoad.GetBool("Skin" + i);
             if (!tankList[i].Unlocked)
             {
                 LockedTank.Add(i);
                 print(i + " Added");
             }
         }
+        // With every skin owned, the reward is the skin on show.
+        if (LockedTank.Count == 0) LockedTank.Add(index);
         // The upper bound is exclusive, so r is a valid position in LockedTank.
         int r = UnityEngine.Random.Range(0, LockedTank.Count);
         // Resets the saved ad counter once a reward has been handed out.
@@ -126,9 +133,11 @@ public class tanksSelect : MonoBehaviour {
         lastTargetTank = targetTankInfo;
         if (index >= 1 || index <= 4)
             leftArrow.gameObject.SetActive(true);
-        // Stops at the last skin; index then exceeds the list and no panel moves.
-        if (index == tankList.Count)
+        // Stops at the last skin; index goes back to it and no panel moves.
+        if (index == tankList.Count) {
             rightArrow.gameObject.SetActive(false);
+            index = tankList.Count - 1;
+        }
         else {
             if (index == tankList.Count - 1)
                 rightArrow.gameObject.SetActive(false);

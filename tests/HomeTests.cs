@@ -222,6 +222,47 @@ public class HomeTests
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void ARewardVideoPlaysALockedSkin_BackHomeTheSavedSkinHasItsArrows()
+    {
+        Harness.Boot();
+        Manger m = Harness.Manger;
+        tanksSelect carousel = Scenes.Get<tanksSelect>("TanksSelect");
+        SaveLoad.SetBool("Skin5", true); // bought in an earlier session, not shown in this one
+        Slide(carousel.RightArrow, Scenes.SkinNames.Length - 1);
+        Assert.False(carousel.rightArrow.gameObject.activeSelf);
+        carousel.SelectRandom();
+        Harness.Frames(45);
+        int reward = Array.FindIndex(Scenes.SkinNames, n => m.ThePlayer.name == n + "Tank(Clone)");
+        Assert.True(m.StartTheGame && reward >= 2 && reward != 5);
+
+        m.Home();
+        Harness.Frames(2);
+        Assert.Equal(0, carousel.index);
+        Assert.False(carousel.leftArrow.gameObject.activeSelf);
+        Assert.True(carousel.rightArrow.gameObject.activeSelf);
+
+        for (int i = 0; i < Scenes.SkinNames.Length; i++) SaveLoad.SetBool("Skin" + i, true);
+        carousel.SelectRandom();
+        Harness.Frames(45);
+        Assert.Equal(Scenes.SkinNames[0] + "Tank(Clone)", m.ThePlayer.name);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TheLightningPreviewStrikesAnEnemyAboveIt()
+    {
+        Harness.Boot();
+        tanksSelect carousel = Scenes.Get<tanksSelect>("TanksSelect");
+        Slide(carousel.RightArrow, 4);
+        SkinUi preview = carousel.targetTankInfo.transform.Find("Picture/Skins/Lightning").GetComponent<SkinUi>();
+        GameObject towers = UnityEngine.Object.Instantiate(Harness.Manger.TowersPrfb[0], preview.FirePos.position + Vector3.up * 4, Quaternion.identity);
+        int count = towers.GetComponentsInChildren<Enemy>().Length;
+        Harness.Frames(40);
+        Assert.Equal(count - 1, towers.GetComponentsInChildren<Enemy>().Length);
+        Assert.Empty(Engine.Errors);
+    }
+
     /// <summary>tankSelectTese is in no scene of the example, so it runs on a small carousel built here.</summary>
     [Fact]
     public void TestCarouselArrowsStepThroughTheTanks()

@@ -54,6 +54,12 @@ public class RoundTests
         Point[] points = All<Point>();
         Assert.Equal(towers.AllHolders.Length, points.Length);
         Assert.All(points, p => Assert.Contains(towers.AllHolders, h => h.position == p.transform.position));
+
+        // With no power ready, both hole slots of a mine row get a point.
+        M.PowerReady = false;
+        Place(M.MinesGenerator, new Vector3(0, 200, 0));
+        Harness.Frames(1);
+        Assert.Equal(2, All<Point>().Count(p => Mathf.Abs(p.transform.position.y - 200) <= 2f));
         Assert.Empty(Engine.Errors);
     }
 
@@ -128,6 +134,8 @@ public class RoundTests
         Assert.InRange(tank.speed / speed, 10.4f, 10.6f);
         Assert.True(blur1.enabled && blur2.enabled);
         float dash = tank.speed;
+        PickUp(M.PowersPrfbs[2]); // a second one during the dash restarts it at the same speed
+        Assert.Equal(dash, tank.speed, 3);
         for (int i = 0; i < 300 && tank.SpeedPowerOn; i++) Harness.Frames(1);
         Assert.False(tank.SpeedPowerOn);
         Assert.Equal(dash / 10.5f, tank.speed, 3);
@@ -269,6 +277,12 @@ public class RoundTests
         Assert.True(M.GameEnd);
         Assert.Equal(score * 3, SaveLoad.GetInt("HighScore"));
         Assert.True(M.GameOverTXT.activeSelf && !M.NewHighScoreTXT.activeSelf);
+
+        // The stats labels: a saved score above the high score becomes the high score.
+        SaveLoad.SetInt("Score", score * 3 + 1);
+        Scenes.Get<HomeManger>("HomeManger").GameOver();
+        Assert.Equal(score * 3 + 1, SaveLoad.GetInt("HighScore"));
+        Assert.Equal((score * 3 + 1).ToString(), Scenes.Get<Text>("StatsHighScore").text);
         Assert.Empty(Engine.Errors);
     }
 
@@ -322,5 +336,25 @@ public class RoundTests
         Place(M.MinesPrfb[0], tank.transform.position);
         Harness.Frames(5);
         Assert.True(M.GameEnd);
+
+        // The sliding wreck running into another enemy does not die again.
+        tank.speed = 4;
+        Place(M.MinesPrfb[0], tank.transform.position);
+        Harness.Frames(2);
+        Assert.Equal(3.6f, tank.speed, 3);
+    }
+
+    [Fact]
+    public void AWokenRobotTurnsToWalkAtTheTank()
+    {
+        player tank = StillTank();
+        Transform robot = Place(M.RobotsPrfb[0], tank.transform.position + Vector3.up * 1.2f).transform.GetChild(0);
+        Harness.Frames(40);
+        Assert.True(robot.GetComponent<MovingEnemy>().Activate);
+        tank.transform.position = robot.position + new Vector3(-2.5f, -1.5f);
+        Harness.Frames(30);
+        Assert.InRange(Vector3.Angle(-robot.up, tank.transform.position - robot.position), 0f, 10f);
+        Assert.False(M.GameEnd);
+        Assert.Empty(Engine.Errors);
     }
 }
