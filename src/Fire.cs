@@ -130,7 +130,7 @@ public class Fire : MonoBehaviour {
             Hitted = true;
             if (coll.gameObject.tag == "Player") {
                 CameraMovement.Shake(3);
-                GameObject Boom = Instantiate(Explossion, coll.transform.position, Quaternion.identity) as GameObject;
+                GameObject Boom = Instantiate(Explossion, coll.transform.position, Quaternion.identity);
                 Destroy(Boom, 2);
                 Player = coll.gameObject.GetComponent<player>();
                 Player.Lose(transform.position);
@@ -140,12 +140,12 @@ public class Fire : MonoBehaviour {
                 Enemy Enm = coll.gameObject.GetComponent<Enemy>();
                 Enm.Lose();
 
-                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity) as GameObject;
+                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity);
                 Destroy(Boom, 2);
 
                 Manger.AddScore(5);
 
-                GameObject Sktrma = Instantiate(EnemySktermaPrf, transform.position, Quaternion.identity) as GameObject;
+                GameObject Sktrma = Instantiate(EnemySktermaPrf, transform.position, Quaternion.identity);
                 // Debris flies along the whole path from spawn to impact at the impact speed. The
                 // miss branch uses the bounce direction instead.
                 Vector3 Dir = transform.position - StartPos;
@@ -166,12 +166,12 @@ public class Fire : MonoBehaviour {
                     Peramed Enm = coll.gameObject.GetComponent<Peramed>();
                     Enm.Lose();
                 }
-                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity) as GameObject;
+                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity);
                 Destroy(Boom, 2);
 
                 Manger.AddScore(5);
 
-                GameObject Sktrma = Instantiate(RobotSktermaPrf, transform.position, Quaternion.identity) as GameObject;
+                GameObject Sktrma = Instantiate(RobotSktermaPrf, transform.position, Quaternion.identity);
                 Vector3 Dir = transform.position - StartPos;
                 Dir = Dir.normalized * OldSpeed;
                 Skterma Sk = Sktrma.GetComponent<Skterma>();
@@ -183,19 +183,19 @@ public class Fire : MonoBehaviour {
 
                 LazerEnemy Enm = coll.gameObject.GetComponent<LazerEnemy>();
                 Enm.Lose();
-                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity) as GameObject;
+                GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity);
                 Destroy(Boom, 2);
                 Manger.AddScore(5);
                 Fabric.EventManager.Instance.PostEvent("GameFx/Destroy1", Fabric.EventAction.PlaySound, gameObject);
                 Fabric.EventManager.Instance.PostEvent("GameFx/Destroy2", Fabric.EventAction.PlaySound, gameObject);
             } else {
                 CameraMovement.Shake(1);
-                GameObject Hole2 = Instantiate(Explossion2, transform.position, Quaternion.identity) as GameObject;
+                GameObject Hole2 = Instantiate(Explossion2, transform.position, Quaternion.identity);
                 Fabric.EventManager.Instance.PostEvent("GameFx/ExplossinMiss", Fabric.EventAction.PlaySound, gameObject);
                 Fabric.EventManager.Instance.PostEvent("GameFx/Destroy2", Fabric.EventAction.PlaySound, gameObject);
                 Destroy(Hole2, 2);
 
-                GameObject Sktrma = Instantiate(DrtSktermaPrf, transform.position, Quaternion.identity) as GameObject;
+                GameObject Sktrma = Instantiate(DrtSktermaPrf, transform.position, Quaternion.identity);
                 Skterma Sk = Sktrma.GetComponent<Skterma>();
                 Sk.Set(Direction);
             }

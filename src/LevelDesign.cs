@@ -27,7 +27,7 @@ public class LevelDesign : MonoBehaviour {
         }
         // Example: 175 points at level 1 gives 175/350 = 0.5. Stored as "LevelProgress", the key the
         // home screen reads.
-        float Progress = (float)TotalProgress / (float)LevelUpReqPoints[Level];
+        float Progress = (float)TotalProgress / LevelUpReqPoints[Level];
         SaveLoad.SetFloat("LevelProgress", Progress);
         LevelState();
     }
@@ -46,12 +46,12 @@ public class LevelDesign : MonoBehaviour {
             TotalProgress = TotalProgress - LevelUpReqPoints[Level];
             SaveLoad.SetInt("TotalProgress", TotalProgress);
             LevelUp();
-            float Progress = (float)TotalProgress / (float)LevelUpReqPoints[Level];
+            float Progress = (float)TotalProgress / LevelUpReqPoints[Level];
             print("Prog " + Progress);
             SaveLoad.SetFloat("LevelProgress", Progress);
         }
         else {
-            float Progress = (float)TotalProgress / (float)LevelUpReqPoints[Level];
+            float Progress = (float)TotalProgress / LevelUpReqPoints[Level];
             print("Prog " + Progress);
             SaveLoad.SetFloat("LevelProgress", Progress);
         }

@@ -768,7 +768,7 @@ public class player : MonoBehaviour
 				for (int i = 0; i < Ens.Length; i++) {
 						Enemy E = Ens [i].GetComponent<Enemy> ();
 						E.Lose ();
-						GameObject Ex = Instantiate (Manger.Explossion, Ens [i].transform.position, Quaternion.identity)as GameObject;
+						GameObject Ex = Instantiate (Manger.Explossion, Ens [i].transform.position, Quaternion.identity);
 			// The integer Range excludes the max, so this picks Destroy1 to Destroy3.
 			int Snd = Random.Range(1,4);
 			EventManager.Instance.PostEvent("GameFx/Destroy"+Snd, EventAction.PlaySound,Ex);
@@ -776,7 +776,7 @@ public class player : MonoBehaviour
 				for (int i = 0; i < Min.Length; i++) {
 						Mine M = Min [i].GetComponent<Mine> ();
 						M.Lose ();
-						GameObject Ex = Instantiate (Manger.Explossion, Min [i].transform.position, Quaternion.identity)as GameObject;
+						GameObject Ex = Instantiate (Manger.Explossion, Min [i].transform.position, Quaternion.identity);
 			int Snd = Random.Range(1,4);
 			EventManager.Instance.PostEvent("GameFx/Destroy"+Snd, EventAction.PlaySound,Ex);
 				}
@@ -784,7 +784,7 @@ public class player : MonoBehaviour
 				for (int i = 0; i < Lz.Length; i++) {
 						LazerEnemy L = Lz [i].GetComponent<LazerEnemy> ();
 						L.Lose ();
-						GameObject Ex = Instantiate (Manger.Explossion, Lz [i].transform.position, Quaternion.identity)as GameObject;
+						GameObject Ex = Instantiate (Manger.Explossion, Lz [i].transform.position, Quaternion.identity);
 			int Snd = Random.Range(1,4);
 			EventManager.Instance.PostEvent("GameFx/Destroy"+Snd, EventAction.PlaySound,Ex);
 				}
@@ -801,7 +801,7 @@ public class player : MonoBehaviour
 								Peramed P = MEn [i].GetComponent<Peramed> ();
 								P.Lose ();
 						}
-			GameObject Ex = Instantiate (Manger.Explossion, MEn[i].transform.position, Quaternion.identity)as GameObject;
+			GameObject Ex = Instantiate (Manger.Explossion, MEn[i].transform.position, Quaternion.identity);
 			int Snd = Random.Range(1,4);
 			EventManager.Instance.PostEvent("GameFx/Destroy"+Snd, EventAction.PlaySound,Ex);
 				}

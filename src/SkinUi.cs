@@ -36,7 +36,7 @@ public class SkinUi : MonoBehaviour {
 			FireAnim.SetTrigger ("Hit");
 
 
-		Rigidbody2D instance = Instantiate (Fire, FirePos.position,Quaternion.identity) as Rigidbody2D;
+		Rigidbody2D instance = Instantiate (Fire, FirePos.position,Quaternion.identity);
 
 		instance.gameObject.GetComponent<Shoot> ().TheSkinUI = transform;
 

@@ -94,10 +94,10 @@ public class weapon : MonoBehaviour {
         }
         // The heading runs from the tank's own position toward Target, while the rotation follows
         // Aim. The two can differ.
-        Dir = (Vector2)Target - (Vector2)this.transform.position;
+        Dir = Target - this.transform.position;
         TheAngel = new Vector3(0, 0, Tank.Aim.eulerAngles.z);
         Angle = Quaternion.Euler(TheAngel);
-        GameObject BulletFire = Instantiate(FirePrfb, InstPos, Angle) as GameObject;
+        GameObject BulletFire = Instantiate(FirePrfb, InstPos, Angle);
         Rigidbody2D BullF = BulletFire.GetComponent<Rigidbody2D>();
 
         // test boss hitPoint
