@@ -35,9 +35,7 @@ public class DailyPrize : MonoBehaviour
         {
 
             // A past date, so the first check always finds a prize due.
-            string z = "05/05/2005";
-            
-            SaveLoad.SetString("NextTime", z);
+            SaveLoad.SetString("NextTime", "05/05/2005");
             SaveLoad.SetBool("FirstLog", true);
             
         }
@@ -153,7 +151,7 @@ public class DailyPrize : MonoBehaviour
         if (AdsManger.isVideoCached())
         {
             X2.interactable = false;
-            StartReward = true; ;
+            StartReward = true;
             AdsManger.showRewardedVideo();
             AnalyticsService.LogEvent("Daily X2 Clicked");
         }

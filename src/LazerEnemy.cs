@@ -105,7 +105,7 @@ public class LazerEnemy : MonoBehaviour {
         // Boomed makes this fire once, so the turret is removed before the player loses.
         if (other.gameObject != null && other.gameObject.tag == "Player" && !Boomed) {
             Boomed = true;
-            GameObject Boom = Instantiate(Explossion, transform.position, Quaternion.identity);
+            Instantiate(Explossion, transform.position, Quaternion.identity);
             Lose();
             Player = other.gameObject.GetComponent<player>();
             Player.Lose(transform.position);

@@ -59,7 +59,7 @@ public class MovingEnemy : MonoBehaviour
     private void StopIt()
     {
         Anim.SetBool("Awake", false);
-        Fabric.EventManager.Instance.PostEvent("GameFx/RobotWalk", Fabric.EventAction.StopSound, gameObject); ;
+        Fabric.EventManager.Instance.PostEvent("GameFx/RobotWalk", Fabric.EventAction.StopSound, gameObject);
     }
 
     private void DestroyCheck()

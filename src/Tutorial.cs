@@ -17,9 +17,7 @@ public class Tutorial : MonoBehaviour {
 		// On first launch a past date is stored, so the daily prize shows at once.
 		if ( ! SaveLoad.GetBool ("FirstLog")){
 			
-			string st = "05/05/2005";
-			
-			SaveLoad.SetString ("NextTime" , st);
+			SaveLoad.SetString ("NextTime" , "05/05/2005");
 
 
 			SaveLoad.SetBool ("FirstLog" , true);
