@@ -22,10 +22,10 @@ public class DestroyAllPower : MonoBehaviour
             player P = Other.gameObject.GetComponent<player>();
             P.DestroyAll();
             Destroy(gameObject, 1.7f);
-            Collider2D GOD = GetComponent<Collider2D>();
+            Collider2D MyCollider2D = GetComponent<Collider2D>();
             // Turns the trigger solid so the collect effect fires only once during the 1.7 seconds
             // before removal.
-            GOD.isTrigger = false;
+            MyCollider2D.isTrigger = false;
         }
     }
 }

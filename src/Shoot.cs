@@ -379,9 +379,9 @@ public class Shoot : MonoBehaviour {
         // that speed.
         OldSpeed = FireRig.velocity.magnitude;
         // Points from the contact point back to the shot, so wall debris bounces off the surface.
-        Vector2 RefNnail = (Vector2)transform.position - coll.contacts[0].point;
-        RefNnail=RefNnail.normalized;
-        RefNnail *= OldSpeed;
+        Vector2 ReflectDir = (Vector2)transform.position - coll.contacts[0].point;
+        ReflectDir=ReflectDir.normalized;
+        ReflectDir *= OldSpeed;
         OrgDir = transform.position - StartPos;
         EventManager.Instance.PostEvent("GameFx/SnapFire", EventAction.StopSound);
         // A returning boomerang that touches the player is removed. This check runs before the
@@ -467,7 +467,7 @@ public class Shoot : MonoBehaviour {
                 Destroy(Explo, 2);
                 GameObject Destroyed = Instantiate(DrtSktermaPrf, transform.position, Quaternion.identity);
                 Skterma TheDrt = Destroyed.GetComponent<Skterma>();
-                TheDrt.Set(RefNnail);
+                TheDrt.Set(ReflectDir);
             }
             // A normal shot is hidden and made non-colliding at once. It is destroyed 1.5 s later,
             // not immediately.

@@ -8,14 +8,14 @@ public class testConnection : MonoBehaviour {
 	void Start () {
         // Three saved outcomes: no reply, an unexpected page, or a reply containing the expected
         // marker. Only the last sets "Loged" to true.
-        string B = GetHtmlFromUri("http://google.com");
-        if (B == string.Empty)
+        string Html = GetHtmlFromUri("http://google.com");
+        if (Html == string.Empty)
         {
             // bad internet
             SaveLoad.SetBool("Loged", false);
             print("No Connection");
         }
-        else if (!B.Contains("schema.org/WebPage"))
+        else if (!Html.Contains("schema.org/WebPage"))
         {
             // router problem
             SaveLoad.SetBool("Loged", false);
