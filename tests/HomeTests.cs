@@ -72,7 +72,7 @@ public class HomeTests
         Assert.DoesNotContain("SetVolume", log);
     }
 
-    /// <summary>Issue 6.4: the home bar reads the progress key that LevelDesign writes.</summary>
+    /// <summary>The home bar reads the progress key that LevelDesign writes.</summary>
     [Fact]
     public void ProgressSavedAtGameOverShowsOnTheHomeBar()
     {
