@@ -402,7 +402,6 @@ public class Manger : MonoBehaviour {
 
         EdgeMovment.Reset();
         EdgeMovment.enabled = false;
-        EdgeMovment.enabled = false;
 
         CameraMovement Camera = TheCamera.gameObject.GetComponent<CameraMovement>();
         Camera.enabled = false;
